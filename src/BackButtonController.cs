@@ -6,6 +6,6 @@ public class BackButtonController : BaseButtonController {
 
 	protected override void OnButtonClicked () {
 		Destroy(transform.parent.gameObject);
-		FindObjectOfType<PlaySceneController>().ExitGame();
+		Instantiate(ConfirmExitPopup, new Vector3(0, 0, -5), Quaternion.identity);
 	}
 }

@@ -9,6 +9,9 @@ public class LeaderboardSceneController : MonoBehaviour {
 
     private const string LeaderboardName = "TopWeekly2";
 
+    // Base address of the leaderboard server; the four calls below are made under it.
+    public string ServerAddress = "http://leaderboard.example:8888/leader_board_record-1.0/v0.3/";
+
 	private GameObject _breakLineGameObject;
 
 	private GameObject _loadingIndicatorGameObject;
@@ -80,7 +83,7 @@ public class LeaderboardSceneController : MonoBehaviour {
         
         print("get user ranking request: " + postObject.ToString());
 		WWW www = BuidlRequest(
-			"http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore/v2", 
+			ServerAddress + "score/topscore/v2", 
 			postObject.ToString());
 		StartCoroutine(WaitForGetUserRanking(www));
 	}
@@ -164,7 +167,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 
         print("get top five request: " + postObject.ToString());
 		WWW www = BuidlRequest(
-			"http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score/topscore", 
+			ServerAddress + "score/topscore", 
 			postObject.ToString());
 		StartCoroutine(WaitForGetTopFive(www));
 	}
@@ -210,7 +213,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 
         print("post score object: " + postObject.ToString());
 		WWW www = BuidlRequest(
-			"http://leaderboard.example:8888/leader_board_record-1.0/v0.3/score", 
+			ServerAddress + "score", 
 			postObject.ToString());
 		StartCoroutine(WaitForPostScore(www, facebookID));
 	}
@@ -240,7 +243,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 
         print("post user info object: " + postObject.ToString());
 		WWW www = BuidlRequest(
-			"http://leaderboard.example:8888/leader_board_record-1.0/v0.3/account/facebook/signin", 
+			ServerAddress + "account/facebook/signin", 
 			postObject.ToString());
 		StartCoroutine(WaitForPostUserInfo(www, data["id"]));
 	}

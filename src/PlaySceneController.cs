@@ -127,6 +127,11 @@ public class PlaySceneController : MonoBehaviour
 
             _timeBarController.ResetTime();
             Instantiate(StartLayer, new Vector3(0, 0, -6), Quaternion.identity);
+            if (SettingsManager.IsFirstgame)
+            {
+                Instantiate(FirstStartLayer, new Vector3(0, 0, -7), Quaternion.identity);
+                SettingsManager.FirstGameDone();
+            }
         }
         else
         {
@@ -244,6 +249,7 @@ public class PlaySceneController : MonoBehaviour
             if (linePoints.Count > 0)
             {
                 DrawConnectedLine(linePoints);
+                ClearSuggestions(pokemon1, pokemon2);
                 // Each match scores 20.
                 _scoreAreaController.ScoreUp(20);
                 StartCoroutine(DestroyMachtedPokemons(pokemon1, pokemon2, MatchedPokemonTimeDelay));
@@ -1131,7 +1137,7 @@ public class PlaySceneController : MonoBehaviour
             // counts rows, each one block high.
             if (deleteDuplicationPoint[i].X != deleteDuplicationPoint[i + 1].X) //draw vertical line
             {
-                var scaleDegree =
+                float scaleDegree =
                     Mathf.Abs(deleteDuplicationPoint[i].X - deleteDuplicationPoint[i + 1].X);
                 if (deleteDuplicationPoint[i].X == 0 || deleteDuplicationPoint[i].X == _pokeMapHeight - 1 ||
                     deleteDuplicationPoint[i + 1].X == 0 || deleteDuplicationPoint[i + 1].X == _pokeMapHeight - 1)
