@@ -81,7 +81,7 @@ public static class Commands
             var cells = Enumerable.Range(1, map.GetLength(1) - 2).Select(col =>
             {
                 var tile = tiles.FirstOrDefault(t => t.Position == new Point(row, col));
-                if (tile == null) return ".".PadLeft(4);
+                if (tile == null) return ". ".PadLeft(4);
                 var index = Array.IndexOf(play.ListBackgrounds, tile.transform.FindChild("Pokemon").GetComponent<SpriteRenderer>().sprite);
                 var selected = tile.transform.FindChild("Background").GetComponent<SpriteRenderer>().sprite.name == "selected";
                 return (index + (selected ? "*" : " ")).PadLeft(4);

@@ -10,5 +10,6 @@ public class MainSceneController : MonoBehaviour {
             LanguageManager.Instance.ChangeLanguage(LanguageManager.Instance
                 .GetSupportedSystemLanguageCode());
 		}
+		SettingsManager.LoadSetting();
 	}
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static int frameCount;
 
         /// <summary>Set by Application.Quit; the host stops after the frame.</summary>
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
 
         public static void RegisterScene(string name, Action build)
         {
