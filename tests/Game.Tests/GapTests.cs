@@ -48,6 +48,7 @@ public class GapTests
             game.Run("click PlayNowButton");
             Assert.True(game.Shows("FirstStartLayer"));
             Assert.True(game.Shows("StartLayer"));
+            Assert.All(game.Text("Help").Split('\n'), line => Assert.InRange(line.Length, 1, 20));
             game.Run("click DismissButton");
             Assert.False(game.Shows("FirstStartLayer"));
             Assert.True(game.Shows("StartLayer"));
