@@ -120,11 +120,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+            return new Sprite { texture = texture, rect = rect, name = texture.name };
         }
     }
 
@@ -150,24 +149,16 @@ namespace UnityEngine
     public class Animator : Component
     {
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-
-        /// <summary>The state last played.</summary>
-        public string state { get; private set; }
+        private string _state;
 
         public void Play(string stateName)
         {
-            state = stateName;
+            _state = stateName;
         }
 
         public void SetBool(string name, bool value)
         {
             _bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return _bools.TryGetValue(name, out value) && value;
         }
     }
 
@@ -177,8 +168,6 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public AudioClip clip;
-
         public bool isPlaying { get; private set; }
 
         public void Play()
