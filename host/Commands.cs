@@ -20,8 +20,9 @@ public static class Commands
                 Show(output);
                 break;
             case "click":
-                var target = GameObject.Find(line.Trim().Substring(6).Trim());
-                if (target == null) output.WriteLine("no active object named " + line.Trim().Substring(6).Trim());
+                var name = line.Trim().Substring(6).Trim();
+                var target = GameObject.Find(name);
+                if (target == null) output.WriteLine("no active object named " + name);
                 else foreach (var message in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }) target.SendMessage(message);
                 break;
             case "tap":
@@ -72,7 +73,7 @@ public static class Commands
 
         var play = UnityEngine.Object.FindObjectOfType<PlaySceneController>();
         if (play == null) return;
-        var map = (int[,])typeof(PlaySceneController).GetField("_pokeMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(play);
+        var map = Map(play);
         if (map == null) return;
         var tiles = Engine.SceneObjects().Select(go => go.GetComponent<PokemonBlockController>()).Where(t => t != null).ToList();
         output.WriteLine("board:");
@@ -88,5 +89,11 @@ public static class Commands
             });
             output.WriteLine(row.ToString().PadLeft(2) + " |" + string.Concat(cells));
         }
+    }
+
+    /// <summary>The play scene's board, border ring included; null before one is made.</summary>
+    public static int[,] Map(PlaySceneController play)
+    {
+        return (int[,])typeof(PlaySceneController).GetField("_pokeMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(play);
     }
 }

@@ -272,7 +272,7 @@ namespace UnityEngine
             get
             {
                 return !done && Engine.frameCount > _frame && Time.time + 1e-4 >= _resumeAt &&
-                       (_request == null || _request.isDone) && owner.gameObject.activeInHierarchy;
+                       (_request == null || _request.isDone);
             }
         }
 

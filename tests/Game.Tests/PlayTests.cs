@@ -174,7 +174,7 @@ public class PlayTests
             game.Run("click ContinueButton");
             Assert.Equal(new[] { "Level 6", "7", "300" }, new[] { game.Text("Level"), game.Text("Count"), game.Text("ScoreText") });
             Assert.Equal(5, game.Tiles.Count);
-            Assert.Equal(50, ((TimeBarController)Object.FindObjectOfType<TimeBarController>()).GetTime());
+            Assert.Equal(50, Object.FindObjectOfType<TimeBarController>().GetTime());
 
             game.Restart("PlayScene");
             game.Run("click NewGameButton");

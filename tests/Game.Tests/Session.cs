@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
@@ -56,12 +55,7 @@ public sealed class Session : IDisposable
         get { return Engine.SceneObjects().Select(go => go.GetComponent<PokemonBlockController>()).Where(t => t != null).ToList(); }
     }
 
-    public int[,] Map { get { return (int[,])Field("_pokeMap"); } }
-
-    public object Field(string name)
-    {
-        return typeof(PlaySceneController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Play);
-    }
+    public int[,] Map { get { return Commands.Map(Play); } }
 
     public float Cutoff { get { return Find("Foreground").GetComponent<SpriteRenderer>().material.GetFloat("_Cutoff"); } }
 
