@@ -101,6 +101,7 @@ public class PlaySceneController : MonoBehaviour
         }
 
         SettingsManager.LoadSetting();
+        CheckBackgroundMusic();
     }
 
     private void Start()

@@ -70,14 +70,20 @@ public class HomeTests
 
             game.Run("click CloseButton", "click PracticeButton", "click DismissButton", "click NormalButton");
             var music = game.Find("PlayScene").GetComponent<AudioSource>();
+            Assert.False(music.isPlaying);
             game.Run("click PauseButton", "click SettingButton", "click MusicToggle");
             Assert.True(music.isPlaying);
-            game.Run("click MusicToggle");
-            Assert.False(music.isPlaying);
 
             game.Run("click CloseButton", "click SoundEffectButton");
             Assert.True(SettingsManager.SoundEffectSetting);
             Assert.Equal("SoundOn", game.Find("SoundEffectButton").GetComponent<SpriteRenderer>().sprite.name);
+
+            // PlayScene opens with the music setting applied.
+            game.Restart("PlayScene");
+            music = game.Find("PlayScene").GetComponent<AudioSource>();
+            Assert.True(music.isPlaying);
+            game.Run("click NormalButton", "click PauseButton", "click SettingButton", "click MusicToggle");
+            Assert.False(music.isPlaying);
         }
     }
 }
