@@ -57,7 +57,7 @@ public class HelpButtonController : MonoBehaviour {
 		}
 		else
 		{
-			_inactiveLayer.position = new Vector3(0, 0, 1f);
+			_inactiveLayer.localPosition = new Vector3(0, 0, 1f);
 		}
 	}
 	

@@ -69,6 +69,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 	void GetUserRanking (string facebookID) {
         if (!StaticInterop.CheckInternetConnection())
         {
+            _loadingIndicatorGameObject.SetActive(false);
             return;
         }
 		JSONClass postObject = new JSONClass();
@@ -199,6 +200,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 	{
         if (!StaticInterop.CheckInternetConnection())
         {
+            _loadingIndicatorGameObject.SetActive(false);
             return;
         }
 		JSONClass postObject = new JSONClass();
@@ -233,6 +235,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 	{
         if (!StaticInterop.CheckInternetConnection())
         {
+            _loadingIndicatorGameObject.SetActive(false);
             return;
         }
         JSONClass postObject = new JSONClass();

@@ -33,7 +33,7 @@ public class PathFinding
         {
             foreach (var targetLine in targetLines)
             {
-                var line1ChangeDirectionLines = Get1ChangeDirectionLine(line, targetLine);
+                var line1ChangeDirectionLines = Get1ChangeDirectionLine(map, line, targetLine);
                 if (line1ChangeDirectionLines.Any())
                 {
                     return line1ChangeDirectionLines;
@@ -98,17 +98,17 @@ public class PathFinding
 		return lines;
 	}
 
-    private static List<Point> Get1ChangeDirectionLine(List<Point> line1, List<Point> line2)
+    private static List<Point> Get1ChangeDirectionLine(int[,] map, List<Point> line1, List<Point> line2)
     {
         var result = new List<Point>();
-        // Skipping the last point excludes the blocking tile as a corner; index 0 of each line is
-        // its own root, so the roots never match each other except through a free cell.
-        for (var i = 0; i < line1.Count - 1; i++)
+        // Occupied cells (each root and a blocking tile) are never a corner; an empty last point
+        // at the edge is.
+        for (var i = 0; i < line1.Count; i++)
         {
             Point point = line1[i];
-            for (var j = 0; j < line2.Count - 1; j++)
+            for (var j = 0; j < line2.Count; j++)
             {
-                if (point == line2[j])
+                if (point == line2[j] && map[point.X, point.Y] == 0)
                 {
                     result.Add(line1[0]);
                     result.Add(line1[i]);

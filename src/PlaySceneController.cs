@@ -163,7 +163,7 @@ public class PlaySceneController : MonoBehaviour
 
     /// <summary>
     /// Backgrounding pauses and saves. The extra save covers the case where PauseGame returns early
-    /// on Freeze or an open popup.
+    /// on Freeze or an open popup; a game that has ended deleted its save and is not written again.
     /// </summary>
     private void OnApplicationPause(bool pauseStatus)
     {
@@ -172,7 +172,8 @@ public class PlaySceneController : MonoBehaviour
             print("Pause game");
             PauseGame();
 
-            SaveGame();
+            if (HasSaveGame())
+                SaveGame();
         }
     }
 
@@ -393,10 +394,12 @@ public class PlaySceneController : MonoBehaviour
         {
             _timeBarController.StopTimer();
 
-            // Level 11 is the last. Its win shows the victory layer and saves nothing.
+            // Level 11 is the last. Its win shows the victory layer and deletes the save, so the next
+            // launch starts fresh.
             if (Level == TotalLogicType)
             {
                 ShowVictoryLayer();
+                DeleteSavedGame();
             }
             else
             {

@@ -80,7 +80,7 @@ public class RankingUserController : MonoBehaviour
         }
         else
         {
-            var color = new Color(244, 232, 0, 255);
+            var color = new Color(244 / 255f, 232 / 255f, 0, 1);
             if (_rankingTextMesh != null)    
                 _rankingTextMesh.color = color;
             _userameTextMesh.color = color;
@@ -97,9 +97,10 @@ public class RankingUserController : MonoBehaviour
         if (request.error == null)
         {
             // Crops at most 98x98 from the bottom-left corner, so a smaller texture is used whole.
-            var width = Mathf.Min(98, request.texture.width);
-            var height = Mathf.Min(98, request.texture.height);
-            var sprite = Sprite.Create(request.texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+            var texture = request.texture;
+            var width = Mathf.Min(98, texture.width);
+            var height = Mathf.Min(98, texture.height);
+            var sprite = Sprite.Create(texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
             _avatarSpriteRenderer.sprite = sprite;
         }
         else

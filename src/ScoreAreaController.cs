@@ -88,7 +88,7 @@ public class ScoreAreaController : MonoBehaviour
 
     public void ResetScore()
     {
-        Score = 0;
+        _score = 0;
         // The text may be null if this runs before Awake.
         if (_scoreTextMesh != null)
             _scoreTextMesh.text = "0";

@@ -37,7 +37,7 @@ public static class Utility
         {
             string tempPotential = tempLine + ' ' + word;
             if (tempPotential.Length > lineLength)
-                return tempLine;
+                return tempLine.Length == 0 ? tempLine : tempLine.Substring(1);
 
             tempLine = tempPotential;
         }

@@ -48,7 +48,7 @@ public class LeaderboardTests : IDisposable
             game.Run("click LeaderboardButton");
             Assert.Null(game.Find("HomeLayer"));
             game.WaitUntil(() => game.Find("LoadingIndicator") == null);
-            Assert.Equal(new[] { "1", "Anna Maria Theresa", "1200" }, new[] { Row(1, "Rank"), Row(1, "Name").Trim(), Row(1, "Score") });
+            Assert.Equal(new[] { "1", "Anna Maria Theresa", "1200" }, new[] { Row(1, "Rank"), Row(1, "Name"), Row(1, "Score") });
             Assert.Equal(new[] { "9", "p4", "400" }, new[] { Row(9, "Rank"), Row(9, "Name"), Row(9, "Score") });
             game.Run("click CloseButton");
             Assert.NotNull(game.Find("HomeLayer"));

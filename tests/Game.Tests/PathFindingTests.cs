@@ -20,6 +20,8 @@ public class PathFindingTests
     {
         var map = Session.Board("0 0 1 0", "0 0 0 0", "1 0 0 0");
         Assert.Equal(new List<Point> { new Point(1, 1), new Point(1, 3), new Point(3, 3) }, Find(map, new Point(1, 1), new Point(3, 3)));
+        // With no empty ring, the corner is the last cell of both lines, at the edge.
+        Assert.Equal(new List<Point> { new Point(0, 0), new Point(0, 1), new Point(1, 1) }, Find(new[,] { { 1, 0 }, { 2, 1 } }, new Point(0, 0), new Point(1, 1)));
     }
 
     [Fact]

@@ -77,8 +77,9 @@ public class PlayTests
 
             game.WriteSave(stuck, reborn: 0);
             game.Restart("PlayScene");
-            game.Run("click ContinueButton", "tap 1 1", "tap 1 2", "wait 0.5");
+            game.Run("click ContinueButton", "tap 1 1", "tap 1 2", "wait 0.5", "background");
             Assert.True(game.Shows("GameOverLayer"));
+            Assert.False(File.Exists(game.SavePath));
         }
     }
 
