@@ -83,18 +83,18 @@ public class LeaderboardSceneController : MonoBehaviour {
 		postObject["os"] = new JSONData("android");
         
         print("get user ranking request: " + postObject.ToString());
-		WWW www = BuidlRequest(
+		WWW www = BuildRequest(
 			ServerAddress + "score/topscore/v2", 
 			postObject.ToString());
 		StartCoroutine(WaitForGetUserRanking(www));
 	}
 	
-	WWW BuidlRequest (string url, string jsonsString)
+	WWW BuildRequest (string url, string jsonString)
 	{
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("Content-Type", "application/json");
-		return new WWW(url, encoding.GetBytes(jsonsString), headers);
+		return new WWW(url, encoding.GetBytes(jsonString), headers);
 	}
 	
 	IEnumerator WaitForGetUserRanking (WWW request) {
@@ -167,7 +167,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 		postObject["os"] = new JSONData("android");
 
         print("get top five request: " + postObject.ToString());
-		WWW www = BuidlRequest(
+		WWW www = BuildRequest(
 			ServerAddress + "score/topscore", 
 			postObject.ToString());
 		StartCoroutine(WaitForGetTopFive(www));
@@ -214,7 +214,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 		postObject["os"] = new JSONData("android");
 
         print("post score object: " + postObject.ToString());
-		WWW www = BuidlRequest(
+		WWW www = BuildRequest(
 			ServerAddress + "score", 
 			postObject.ToString());
 		StartCoroutine(WaitForPostScore(www, facebookID));
@@ -245,7 +245,7 @@ public class LeaderboardSceneController : MonoBehaviour {
 		postObject["os"] = new JSONData("android");
 
         print("post user info object: " + postObject.ToString());
-		WWW www = BuidlRequest(
+		WWW www = BuildRequest(
 			ServerAddress + "account/facebook/signin", 
 			postObject.ToString());
 		StartCoroutine(WaitForPostUserInfo(www, data["id"]));

@@ -59,19 +59,19 @@ public class PathFinding
 	/// <summary>
 	/// Lines always begin with the root point; a direction with no room at all yields no line.
 	/// </summary>
-	private static List<List<Point>> GetLines(int[,] map, Point rootPoint, int mapHeigth, int mapWidth)
+	private static List<List<Point>> GetLines(int[,] map, Point rootPoint, int mapHeight, int mapWidth)
 	{
 		List<List<Point>> lines = new List<List<Point>>();
-        Point[] endPoints = {new Point(-1, 0), new Point(0, 1), new Point(1, 0), new Point(0, -1)};
-		foreach (var endPoint in endPoints)
+        Point[] directions = {new Point(-1, 0), new Point(0, 1), new Point(1, 0), new Point(0, -1)};
+		foreach (var direction in directions)
 		{
             var currentPoint = rootPoint;
             var line = new List<Point> { rootPoint };
             while (true)
 			{
-                var point = new Point(currentPoint.X + endPoint.X, currentPoint.Y + endPoint.Y);
+                var point = new Point(currentPoint.X + direction.X, currentPoint.Y + direction.Y);
 				if (point.X < 0
-					|| point.X >= mapHeigth
+					|| point.X >= mapHeight
 					|| point.Y < 0
 					|| point.Y >= mapWidth
 					)
@@ -139,7 +139,7 @@ public class PathFinding
                 {
                     continue;
                 }
-                if (IsPosibleLine(map, point, line2[j]))
+                if (IsPossibleLine(map, point, line2[j]))
                 {
                     result.Add(line1[0]);
                     result.Add(point);
@@ -157,7 +157,7 @@ public class PathFinding
     /// True when the two points share a row or column and every cell after the start up to the
     /// target is empty.
     /// </summary>
-    private static bool IsPosibleLine(int[,] map, Point startPoint, Point targetPoint)
+    private static bool IsPossibleLine(int[,] map, Point startPoint, Point targetPoint)
     {
         if (startPoint == targetPoint)
         {
@@ -189,7 +189,7 @@ public class PathFinding
         }
     }
 
-    private static List<Point> GetPosibleLine(int[,] map, Point startPoint, Point targetPoint)
+    private static List<Point> GetPossibleLine(int[,] map, Point startPoint, Point targetPoint)
     {
         if (startPoint == targetPoint)
         {

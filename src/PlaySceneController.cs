@@ -17,7 +17,7 @@ public class PlaySceneController : MonoBehaviour
     };
 
     public const string SaveFileName = "SaveGame.txt";
-    private const float BlockHeigth = 1f;
+    private const float BlockHeight = 1f;
     private const float BlockWidth = 0.795082f;
     private const float MatchedPokemonTimeDelay = 0.1f;
     private const float PokemonMoveTime = 0.05f;
@@ -128,7 +128,7 @@ public class PlaySceneController : MonoBehaviour
 
             _timeBarController.ResetTime();
             Instantiate(StartLayer, new Vector3(0, 0, -6), Quaternion.identity);
-            if (SettingsManager.IsFirstgame)
+            if (SettingsManager.IsFirstGame)
             {
                 Instantiate(FirstStartLayer, new Vector3(0, 0, -7), Quaternion.identity);
                 SettingsManager.FirstGameDone();
@@ -254,7 +254,7 @@ public class PlaySceneController : MonoBehaviour
                 ClearSuggestions(pokemon1, pokemon2);
                 // Each match scores 20.
                 _scoreAreaController.ScoreUp(20);
-                StartCoroutine(DestroyMachtedPokemons(pokemon1, pokemon2, MatchedPokemonTimeDelay));
+                StartCoroutine(DestroyMatchedPokemons(pokemon1, pokemon2, MatchedPokemonTimeDelay));
 
                 if (SettingsManager.SoundEffectSetting)
                 {
@@ -292,7 +292,7 @@ public class PlaySceneController : MonoBehaviour
     /// The delay lets the connection line show before the tiles go. The line segments are hidden
     /// after the same delay.
     /// </summary>
-    private IEnumerator DestroyMachtedPokemons(PokemonBlockController first, PokemonBlockController second, float delayTime)
+    private IEnumerator DestroyMatchedPokemons(PokemonBlockController first, PokemonBlockController second, float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
 
@@ -598,7 +598,7 @@ public class PlaySceneController : MonoBehaviour
             Level = Level,
             Map = _pokeMap,
             MapHeight = _pokeMapHeight,
-            MapWith = _pokeMapWidth,
+            MapWidth = _pokeMapWidth,
             BlockScale = _blockScale,
             NumberOfPokemonSpecies = _numberOfPokemonSpecies,
             RebornCount = _rebornController.RebornCount,
@@ -648,7 +648,7 @@ public class PlaySceneController : MonoBehaviour
                     // width are read before the center split and max time, which depend on them.
                     _pokeMap = (int[,])saveGameState.Map.Clone();
                     _pokeMapHeight = saveGameState.MapHeight;
-                    _pokeMapWidth = saveGameState.MapWith;
+                    _pokeMapWidth = saveGameState.MapWidth;
                     CalculateMapCenterParams();
                     _blockScale = saveGameState.BlockScale;
                     _numberOfPokemonSpecies = saveGameState.NumberOfPokemonSpecies;
@@ -765,7 +765,7 @@ public class PlaySceneController : MonoBehaviour
             generator.Add(i/2 + 1);
             generator.Add(i/2 + 1);
         }
-        List<Point> listGenerator =new List<Point>(); 
+        List<Point> listPosition =new List<Point>(); 
         for (int x = 1; x < _pokeMapHeight - 1; x++)
         {
             for (int y = 1; y < _pokeMapWidth - 1; y++)
@@ -775,13 +775,13 @@ public class PlaySceneController : MonoBehaviour
 
                 _pokeMap[x, y] = generator[index];
                 generator.RemoveAt(index);
-                listGenerator.Add(new Point(x,y));
+                listPosition.Add(new Point(x,y));
             }
         }
 
         // The map is reshuffled only if no pair connects; the neighbor limit is applied
         // afterwards.
-        if (!CheckAvailableMap(listGenerator))
+        if (!CheckAvailableMap(listPosition))
         {
             RearrangeMap();
         }
@@ -1774,13 +1774,13 @@ public class PlaySceneController : MonoBehaviour
     /// </summary>
     private void ConfigCameraAndBackground()
     {
-        float cameraSize = (float) Screen.currentResolution.height/Screen.currentResolution.width;
-        if (Mathf.Abs(cameraSize - 1.5f) < 0.1f)
+        float screenRatio = (float) Screen.currentResolution.height/Screen.currentResolution.width;
+        if (Mathf.Abs(screenRatio - 1.5f) < 0.1f)
         {
             Camera.main.orthographicSize = 5;
             transform.localScale = new Vector3(1, 1.15f, 1);
         }
-        if (Mathf.Abs(cameraSize - 1.3333334f) < 0.1f)
+        if (Mathf.Abs(screenRatio - 1.3333334f) < 0.1f)
         {
             Camera.main.orthographicSize = 6;
             transform.localScale = new Vector3(1, 1.5f, 1);

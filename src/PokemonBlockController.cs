@@ -11,7 +11,7 @@ public class PokemonBlockController : MonoBehaviour
 
     // Câc sprite hiện thị background
     private Sprite _touchedBackgroundSprite;
-    private Sprite _normalBackgroundlSprite;
+    private Sprite _normalBackgroundSprite;
     private Sprite _highlightBackgroundSprite;
 
     // Renderer hiển thị background
@@ -54,9 +54,7 @@ public class PokemonBlockController : MonoBehaviour
         _bottomSpriteRenderer = background.transform.FindChild("Bottom").GetComponent<SpriteRenderer>();
         _rightSpriteRenderer = background.transform.FindChild("Right").GetComponent<SpriteRenderer>();
 
-        var name = transform.FindChild("Pokemon").gameObject;
-        var pokemonSpriteRenderer = name.GetComponent<SpriteRenderer>();
-        _pokemonSpriteRenderer = pokemonSpriteRenderer;
+        _pokemonSpriteRenderer = transform.FindChild("Pokemon").GetComponent<SpriteRenderer>();
     }
     // Use this for initialization
     void Start ()
@@ -82,7 +80,7 @@ public class PokemonBlockController : MonoBehaviour
         
         // The sprite is picked from the state before the toggle below, so these two lines must
         // stay in this order.
-        _backgroundSpriteRenderer.sprite = _isTouchState ? _normalBackgroundlSprite : _touchedBackgroundSprite;
+        _backgroundSpriteRenderer.sprite = _isTouchState ? _normalBackgroundSprite : _touchedBackgroundSprite;
         _isTouchState = !_isTouchState;
 
         // Only a newly selected block triggers the pair check. Deselecting does not.
@@ -109,9 +107,9 @@ public class PokemonBlockController : MonoBehaviour
         // normal, selected, bottom and right.
         _touchedBackgroundSprite = Resources.Load<Sprite>(folder + "/selected");
         _highlightBackgroundSprite = Resources.Load<Sprite>(folder + "/selected");
-        _normalBackgroundlSprite = Resources.Load<Sprite>(folder + "/normal");
+        _normalBackgroundSprite = Resources.Load<Sprite>(folder + "/normal");
 
-        _backgroundSpriteRenderer.sprite = _normalBackgroundlSprite;
+        _backgroundSpriteRenderer.sprite = _normalBackgroundSprite;
         _bottomSpriteRenderer.sprite = Resources.Load<Sprite>(folder + "/bottom");
         _rightSpriteRenderer.sprite = Resources.Load<Sprite>(folder + "/right");
     }
@@ -133,7 +131,7 @@ public class PokemonBlockController : MonoBehaviour
     public void ResetPokemonState()
     {
         // The block stays in the touched list; only its look and state reset.
-        _backgroundSpriteRenderer.sprite = _normalBackgroundlSprite;
+        _backgroundSpriteRenderer.sprite = _normalBackgroundSprite;
         _isTouchState = false;
     }
 
@@ -160,7 +158,7 @@ public class PokemonBlockController : MonoBehaviour
 
     public void UnhighlightPokemon()
     {
-        _backgroundSpriteRenderer.sprite = _normalBackgroundlSprite;
+        _backgroundSpriteRenderer.sprite = _normalBackgroundSprite;
     }
 
     #endregion

@@ -13,7 +13,7 @@ public class RankingUserController : MonoBehaviour
     private TextMesh _rankingTextMesh;
 
     // Text hiển thị tên
-    private TextMesh _userameTextMesh;
+    private TextMesh _usernameTextMesh;
 
     // Text hiển thị điểm
     private TextMesh _scoreTextMesh;
@@ -30,7 +30,7 @@ public class RankingUserController : MonoBehaviour
         // Children are read by index: 0 is rank, 1 is the frame holding the avatar, 2 is name and
         // 3 is score. Reordering them breaks this.
         _rankingTextMesh = transform.GetChild(0).GetComponent<TextMesh>();
-        _userameTextMesh = transform.GetChild(2).GetComponent<TextMesh>();
+        _usernameTextMesh = transform.GetChild(2).GetComponent<TextMesh>();
         _scoreTextMesh = transform.GetChild(3).GetComponent<TextMesh>();
         _avatarSpriteRenderer = transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>();
     }
@@ -56,7 +56,7 @@ public class RankingUserController : MonoBehaviour
         if (_rankingTextMesh != null)
             _rankingTextMesh.text = (rank + 1).ToString(CultureInfo.InvariantCulture);
         // Names are cut at word boundaries to about 20 characters.
-        _userameTextMesh.text = Utility.TrimText(username, 20);
+        _usernameTextMesh.text = Utility.TrimText(username, 20);
         _scoreTextMesh.text = score.ToString(CultureInfo.InvariantCulture);
         // The row shows before the avatar arrives, and the picture fills in when the download
         // ends.
@@ -75,7 +75,7 @@ public class RankingUserController : MonoBehaviour
         {
             if (_rankingTextMesh != null)    
                 _rankingTextMesh.color = Color.white;
-            _userameTextMesh.color = Color.white;
+            _usernameTextMesh.color = Color.white;
             _scoreTextMesh.color = Color.white;
         }
         else
@@ -83,7 +83,7 @@ public class RankingUserController : MonoBehaviour
             var color = new Color(244 / 255f, 232 / 255f, 0, 1);
             if (_rankingTextMesh != null)    
                 _rankingTextMesh.color = color;
-            _userameTextMesh.color = color;
+            _usernameTextMesh.color = color;
             _scoreTextMesh.color = color;
         }
     }

@@ -6,7 +6,7 @@ using System;
 [Serializable]
 public class SaveGameState
 {
-    #region Private fieds
+    #region Private fields
 
     /// <summary>
     /// As a Serializable class, these private fields are what gets stored; the properties only wrap
@@ -44,7 +44,7 @@ public class SaveGameState
         set { _map = (int[,])value.Clone(); }
     }
 
-    public int MapWith
+    public int MapWidth
     {
         get { return _mapWidth; }
         set { _mapWidth = value; }

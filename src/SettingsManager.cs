@@ -39,7 +39,7 @@ public static class SettingsManager
     /// <summary>
     /// Tín hiệu có phải lần đầu chơi game hay không
     /// </summary>
-    public static bool IsFirstgame = true;
+    public static bool IsFirstGame = true;
 
     /// <summary>
     /// Enable xác định có bật background music hay không
@@ -59,7 +59,7 @@ public static class SettingsManager
         // a first game. The static fields keep their initial values until this runs.
         BackgroundMusicSetting = PlayerPrefsX.GetBool(BackgroundMusicKey, true);
         SoundEffectSetting = PlayerPrefsX.GetBool(SoundEffectKey, true);
-        IsFirstgame = PlayerPrefsX.GetBool(FirstGameKey, true);
+        IsFirstGame = PlayerPrefsX.GetBool(FirstGameKey, true);
     }
 
     /// <summary>
@@ -89,8 +89,8 @@ public static class SettingsManager
     public static void FirstGameDone()
     {
         // Only ever set to false. Nothing in this class sets it back.
-        IsFirstgame = false;
-        PlayerPrefsX.SetBool(FirstGameKey, IsFirstgame);
+        IsFirstGame = false;
+        PlayerPrefsX.SetBool(FirstGameKey, IsFirstGame);
         PlayerPrefs.Save();
     }
 

@@ -14,7 +14,7 @@ public class ToggleButtonController : MonoBehaviour
 
     #endregion
 
-    #region Public Propperties
+    #region Public properties
     // Button đang ON hay OFF
     protected bool State { get; set; }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: the small host-facing entry that the issue allows.
+// Stand-in for the Unity engine's player loop, with the small entry that a host drives it through.
 // A host registers a builder for each scene, loads one, marks prefabs and runs frames; the engine
 // runs Awake, Start, Update and coroutines in scene order, and applies Destroy and LoadLevel at the
 // end of the frame.

@@ -103,7 +103,7 @@ public sealed class Session : IDisposable
     {
         var state = new SaveGameState
         {
-            Map = map, MapHeight = map.GetLength(0), MapWith = map.GetLength(1), BlockScale = 1,
+            Map = map, MapHeight = map.GetLength(0), MapWidth = map.GetLength(1), BlockScale = 1,
             NumberOfPokemonSpecies = map.Cast<int>().Max(), Level = level, Time = time, RebornCount = reborn, Score = score,
             ZeroCount = map.Cast<int>().Count(v => v == 0),
         };

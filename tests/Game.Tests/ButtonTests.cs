@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class GapTests
+public class ButtonTests
 {
     [Fact]
     public void A_hint_can_be_asked_for_again_after_the_countdown()
