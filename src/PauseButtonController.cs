@@ -8,7 +8,7 @@ public class PauseButtonController : BaseButtonController
     {
         // Places the button near the right screen edge: half the screen width, less half the
         // button width, less a 0.5 margin.
-        float positionX = ScreenUtility.GetWidth()/2f - GetComponent<Renderer>().bounds.size.x*4/8 - 0.5f;
+        float positionX = ScreenUtility.GetWidth()/2f - GetComponent<Renderer>().bounds.size.x/2f - 0.5f;
         transform.position = new Vector3(positionX, transform.position.y, transform.position.z);
     }
 

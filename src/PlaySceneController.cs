@@ -509,14 +509,13 @@ public class PlaySceneController : MonoBehaviour
         float rawBlockRow = width/BlockWidth;
 
         print(string.Format("Init map: heigh: {0} - width: {1} - raw width: {2}", height, width, rawBlockRow));
-        var screenHeight = Screen.height;
         if (_currentMode == GameModeEnum.Normal)
         {
             _pokeMapHeight = 9;
             _pokeMapWidth = 18;
 
             var scale1 = width/(17*BlockWidth);
-            var scale2 = (height*0.80f)/((_pokeMapHeight- 2)*1.0f);
+            var scale2 = (height*0.80f)/((_pokeMapHeight- 2)*BlockHeight);
 
             _blockScale = Math.Min(scale1, scale2);
             print(string.Format("scale {0} vs {1}", scale1, scale2));
@@ -527,7 +526,7 @@ public class PlaySceneController : MonoBehaviour
             _pokeMapWidth = 18;
 
             var scale1 = width / (16*BlockWidth);
-            var scale2 = (height * 0.85f) / ((_pokeMapHeight - 2) * 1.0f);
+            var scale2 = (height * 0.85f) / ((_pokeMapHeight - 2) * BlockHeight);
 
             _blockScale = Math.Min(scale1, scale2);
         }
@@ -590,7 +589,7 @@ public class PlaySceneController : MonoBehaviour
             return;
         }
 
-        string destination = PathUtility.Combine(new string[] {Application.persistentDataPath, SaveFileName});
+        string destination = PathUtility.Combine(Application.persistentDataPath, SaveFileName);
 
         // Map is passed by reference, but Serialize below writes it out at once.
         SaveGameState saveGameState = new SaveGameState
@@ -619,7 +618,7 @@ public class PlaySceneController : MonoBehaviour
 
     public bool LoadGame()
     {
-        string destination = PathUtility.Combine(new string[] {Application.persistentDataPath, SaveFileName});
+        string destination = PathUtility.Combine(Application.persistentDataPath, SaveFileName);
 
         if (File.Exists(destination))
         {
@@ -627,12 +626,11 @@ public class PlaySceneController : MonoBehaviour
             {
                 using (FileStream fileStream = File.Open(destination, FileMode.Open))
                 {
-                    SaveGameState saveGameState = null;
                     BinaryFormatter binary = new BinaryFormatter();
                     // The binder lets only SaveGameState and int[,] through. Any other type
                     // throws, and the catch below turns that into false.
                     binary.Binder = new SaveGameBinder();
-                    saveGameState = binary.Deserialize(fileStream) as SaveGameState;
+                    SaveGameState saveGameState = binary.Deserialize(fileStream) as SaveGameState;
                     if (saveGameState == null)
                     {
                         return false;
@@ -711,13 +709,13 @@ public class PlaySceneController : MonoBehaviour
 
     public bool HasSaveGame()
     {
-        string destination = PathUtility.Combine(new string[] {Application.persistentDataPath, SaveFileName});
+        string destination = PathUtility.Combine(Application.persistentDataPath, SaveFileName);
         return File.Exists(destination);
     }
 
     private void DeleteSavedGame()
     {
-        string destination = PathUtility.Combine(new string[] {Application.persistentDataPath, SaveFileName});
+        string destination = PathUtility.Combine(Application.persistentDataPath, SaveFileName);
         if (File.Exists(destination))
         {
             File.Delete(destination);
@@ -1270,7 +1268,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1303,7 +1301,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1384,7 +1382,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1406,7 +1404,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1487,7 +1485,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1508,7 +1506,7 @@ public class PlaySceneController : MonoBehaviour
                         if (pokemon != null)
                         {
                             iTween.MoveAdd(pokemon.gameObject,
-                                iTween.Hash("y", whitespaceDegree*1.0f*_blockScale, "time", PokemonMoveTime, "easetype",
+                                iTween.Hash("y", whitespaceDegree*BlockHeight*_blockScale, "time", PokemonMoveTime, "easetype",
                                     "linear"));
                             pokemon.Move(whitespaceDegree, 0);
                         }
@@ -1867,7 +1865,7 @@ public class PlaySceneController : MonoBehaviour
         for (int i = 0; i < _pokemonPool.Count; i++ )
         {
             var poke = _pokemonPool[i];
-            if (!poke.gameObject.activeInHierarchy)
+            if (!poke.activeInHierarchy)
             {
                 poke.SetActive(true);
                 return poke;
@@ -1876,7 +1874,7 @@ public class PlaySceneController : MonoBehaviour
 
         var newPoke=InitPokemon();
 
-        newPoke.gameObject.SetActive(true);
+        newPoke.SetActive(true);
         return newPoke;
     }
 }

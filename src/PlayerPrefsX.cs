@@ -15,7 +15,7 @@ public class PlayerPrefsX
     public static bool GetBool(string name)
     {
         // Any value but 1 reads false. A missing key reads 0, so also false.
-        return PlayerPrefs.GetInt(name) == 1 ? true : false;
+        return PlayerPrefs.GetInt(name) == 1;
     }
 
     public static bool GetBool(string name, bool defaultValue)

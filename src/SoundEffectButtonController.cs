@@ -28,7 +28,7 @@ public class SoundEffectButtonController : BaseButtonController
         // Sits left of the pause button by both buttons' widths combined, e.g. pause at x 3 with
         // widths 0.6 and 0.5 gives x 1.9.
         var positionX = referenceButton.transform.position.x - 
-                    1 * (referenceButton.GetComponent<SpriteRenderer>().bounds.size.x + _buttonSpriteRenderer.bounds.size.x);
+                    (referenceButton.GetComponent<SpriteRenderer>().bounds.size.x + _buttonSpriteRenderer.bounds.size.x);
         transform.position = new Vector3(positionX, referenceButton.transform.position.y, transform.position.z);
 
         if (!SettingsManager.SoundEffectSetting)

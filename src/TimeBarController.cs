@@ -34,7 +34,7 @@ public class TimeBarController : MonoBehaviour
         var screenWidth = ScreenUtility.GetWidth();
         // The bar spans 40% of screen width when the aspect is above 1.6, else 35%. E.g. width 16
         // and child width 4 give scale 1.6.
-        var wantedWidth = Camera.main.aspect > (3.2f/2f) ? 0.4f : 0.35f;
+        var wantedWidth = Camera.main.aspect > 1.6f ? 0.4f : 0.35f;
         var localScale = screenWidth*wantedWidth/transform.GetChild(0).GetComponent<Renderer>().bounds.size.x;
         transform.localScale = new Vector3(localScale, transform.localScale.y, 1f);
 

@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject { get { return this; } }
-
         public string tag = "Untagged";
 
         public bool activeSelf { get { return _active; } }
